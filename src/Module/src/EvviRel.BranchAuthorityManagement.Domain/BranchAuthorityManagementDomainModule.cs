@@ -1,0 +1,5 @@
+using Volo.Abp.Modularity;
+
+namespace EvviRel.BranchAuthorityManagement;
+
+public class BranchAuthorityManagementDomainModule : AbpModule { }
