@@ -21,7 +21,7 @@ public class BranchAuthorityTests : IDistributedEventHandler<BranchAuthorityEto>
     public BranchAuthorityTests() => application = AbpApplicationFactory.Create<BranchAuthorityManagementApplicationModule>(
         new ServiceCollection().AddFakeLogging().AddSingleton<IDistributedEventHandler<BranchAuthorityEto>>(this));
 
-    public Task HandleEventAsync(BranchAuthorityEto eventData) { published.Add(eventData); return Task.CompletedTask; }
+    Task IDistributedEventHandler<BranchAuthorityEto>.HandleEventAsync(BranchAuthorityEto eventData) { published.Add(eventData); return Task.CompletedTask; }
     T Get<T>() => application.GetRequiredService<T>();
     IBranchAuthorityAppService Service => Get<IBranchAuthorityAppService>();
     Task Create(Guid id, Guid? tenantId = null) => Get<IDistributedEventBus>().PublishAsync(new AuthorityBranchCreatedEto(id, "New", tenantId));
