@@ -52,7 +52,7 @@ public class BranchAuthorityTests : IDistributedEventHandler<BranchAuthorityEto>
         await Create(north);
         await Close(north);
         Assert.Equal("Closed,False", await Branches());
-        await Close(south);
+        await Assert.ThrowsAsync<InvalidOperationException>(() => Close(south));
         Assert.Equal(LogLevel.Critical, application.GetFakeLogCollector().LatestRecord.Level);
     }
 

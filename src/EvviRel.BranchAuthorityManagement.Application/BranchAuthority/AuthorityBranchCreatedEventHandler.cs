@@ -38,6 +38,7 @@ namespace EvviRel.BranchAuthorityManagement.EventHandlers
             catch (Exception ex)
             {
                 Logger.LogCritical(ex, "This Error {error} was Detected In Service : {service}, Method : {method}", ex.Message, nameof(AuthorityBranchCreatedEventHandler), nameof(HandleEventAsync));
+                throw;
 
             }
         }
