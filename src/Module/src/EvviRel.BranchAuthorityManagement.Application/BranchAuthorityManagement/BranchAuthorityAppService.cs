@@ -33,14 +33,14 @@ public class BranchAuthorityAppService : BranchAuthorityManagementAppService, IB
     {
         await BranchAuthorityManager.CreateUserBranchAuthoritiesAsync(input.UserId, input.UserAuthorityBranchConfigurations.ToUserAuthorityBranchConfigurationArgsList());
 
-        var authorityBranchEto = new BranchAuthorityEto()
+        var branchAuthorityEto = new BranchAuthorityEto()
         {
             UserId = input.UserId,
             BranchIds = input.UserAuthorityBranchConfigurations.Select(x => x.AuthorityBranchId).ToList(),
             TenantId = CurrentTenant.Id
         };
       
-        await DistributedEventBus.PublishAsync(authorityBranchEto);
+        await DistributedEventBus.PublishAsync(branchAuthorityEto);
         
     }
 
